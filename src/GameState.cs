@@ -1,0 +1,9 @@
+/// <summary>
+/// Prepare is 0, so an unset GameState reads as Prepare.
+/// </summary>
+public enum GameState
+{
+	Prepare,
+	Playing,
+	FinishLevel
+}
