@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BlackDotController : MonoBehaviour
+{
+    public string blackDotId;
+}

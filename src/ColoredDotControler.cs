@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ColoredDotControler : MonoBehaviour
+{
+    public string coloredDotId;
+    public ColoredDotType coloredDotType;
+}
