@@ -127,6 +127,7 @@ public class LevelManager : MonoBehaviour
         DestroyImmediate(rt);
 
         byte[] bytes = tx.EncodeToPNG();
+        DestroyImmediate(tx);
         File.WriteAllBytes(ScreenshotPath(levelNumber), bytes);
     }
 }
