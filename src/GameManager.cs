@@ -75,7 +75,7 @@ public class GameManager : MonoBehaviour
         {
             if (currentTrail.listPoint.Count >= 2)
             {
-                currentTrail.StarMoving();
+                currentTrail.StartMoving();
             }
             else
             {

@@ -22,7 +22,7 @@ public class TrailController : MonoBehaviour
     {
         trailRender = GetComponent<TrailRenderer>();
     }
-    public void StarMoving()
+    public void StartMoving()
     {
         IsMoving = true;
         StartCoroutine(MoveTrail());
