@@ -18,8 +18,7 @@ public class LevelManager : MonoBehaviour
     }
     public static string ScreenshotPath(int levelNumber)
     {
-        string path = "Assets/BlinkingLine/Screenshots/" + levelNumber.ToString() + ".png";
-        return path;
+        return "Assets/BlinkingLine/Screenshots/" + levelNumber.ToString() + ".png";
     }
     public int GetTotalLevel()
     {

@@ -112,7 +112,7 @@ public class TrailController : MonoBehaviour
                 yield return null;
             }
             // Kept at index 0 so the next pass starts exactly where this one ended.
-            Vector2 lastPoint = new Vector2(movingList[movingList.Count - 1].x, movingList[movingList.Count - 1].y);
+            Vector2 lastPoint = movingList[movingList.Count - 1];
 
             movingList.Clear();
             movingList.Add(lastPoint);

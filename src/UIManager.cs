@@ -106,11 +106,8 @@ public class UIManager : MonoBehaviour
         // The screenshot and clip are handed to the controller before the panel becomes active.
         if (!ScreenshotSharer.Instance.disableSharing)
         {
-            Texture2D capturedScreenshot = ScreenshotSharer.Instance.CapturedScreenshot;
-            shareUIController.ImgTex = capturedScreenshot;
-
-            AnimatedClip recordedClip = ScreenshotSharer.Instance.RecordedClip;
-            shareUIController.AnimClip = recordedClip;
+            shareUIController.ImgTex = ScreenshotSharer.Instance.CapturedScreenshot;
+            shareUIController.AnimClip = ScreenshotSharer.Instance.RecordedClip;
 
             shareUI.SetActive(true);
         }
