@@ -91,7 +91,7 @@ public class LevelManager : MonoBehaviour
             coloredData.HexColor = ColorConverter.ColorToHex(coloredDot.GetComponent<SpriteRenderer>().color);
             for (int i = 0; i < coloredDot.transform.childCount; i++)
             {
-                coloredData.ListPositionOfBulletDot.Add(coloredDot.transform.GetChild(i).transform.localPosition);
+                coloredData.ListPositionOfBulletDot.Add(coloredDot.transform.GetChild(i).localPosition);
             }
             levelData.ListColoredDotData.Add(coloredData);
         }
