@@ -11,7 +11,7 @@ public class LevelManager : MonoBehaviour
     /// <summary>
     /// Depth buffer bits for the screenshot RenderTexture.
     /// </summary>
-    public static int bitType = 32;
+    public static int depthBits = 32;
     public static string JsonPath(int levelNumber)
     {
         return "Assets/BlinkingLine/Resources/Levels/" + levelNumber.ToString() + ".json";
@@ -110,7 +110,7 @@ public class LevelManager : MonoBehaviour
 
     System.Collections.IEnumerator SnapShot(int width, int height, int levelNumber)
     {
-        RenderTexture rt = new RenderTexture(width, height, bitType, RenderTextureFormat.ARGB32);
+        RenderTexture rt = new RenderTexture(width, height, depthBits, RenderTextureFormat.ARGB32);
         yield return new WaitForEndOfFrame();
         Camera.main.targetTexture = rt;
         Camera.main.Render();
