@@ -31,7 +31,6 @@ namespace UnityEngine
         internal bool keep;
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public GameObject(string name)
